@@ -394,7 +394,7 @@ namespace Welririx.UI.Web.Controls
 		protected override void Render(HtmlTextWriter p_writer)
 		{
 			base.Render(p_writer);
-			p_writer.Write(HttpUtility.HtmlEncode(Message));
+			p_writer.Write(@" " + HttpUtility.HtmlEncode(Message));
 		}
 
 		protected override void OnTextChanged(EventArgs e)
