@@ -41,8 +41,10 @@ namespace Welririx.Billing
 			string key = ((ListControl)this.FindControl(@"rblLineItems")).SelectedValue;
 			if (key != @"")
 			{
+				LineItemSetup setup = new LineItemSetup();
+				result += setup.LoadByKey(Converter.CastToInt(key));
 				GridRow row = new GridRow();
-				row.Cells[@"LineItemSetup.Code"] = new StrongBox<object>(Store.Data.Elements(@"LineItemSetup").First(r => (string)r.Attribute(@"Key") == key).Attribute(@"Code").Value);
+				row.Cells[@"LineItemSetup.Code"] = new StrongBox<object>(setup.Code);
 				row.Cells[@"LineItemSetup.LineItemSetupKey"] = new StrongBox<object>(key);
 				state.SelectedRows.Add(row);
 			}
