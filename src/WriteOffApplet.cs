@@ -195,7 +195,7 @@ namespace Welririx.Billing
 			EditBox editControl_principal = this.FindControl(m_editbox_principal) as EditBox;
 			// Unpaid principal is negative when owed; negating it shows the debt as positive, for
 			// example -125.50 is shown as $125.50.
-			editControl_principal.Value = ((Decimal)(GetUnpaidPrincipal(bill) * -1)).ToString("C");
+			editControl_principal.Value = (GetUnpaidPrincipal(bill) * -1).ToString("C");
 
 			EditBox editControl_penalty = this.FindControl(m_editbox_penalty) as EditBox;
 			editControl_penalty.Value = (GetUnpaidPenalty(bill)).ToString("C");
@@ -248,7 +248,7 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						result += new Result(this, (Int64)AppletResultCodes.NULLComponent, ResultSeverity.f_Error,
+						result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.f_Error,
 							@"WriteOff component is NULL in OnCloseAdjustmentTypePopup().");
 					}
 				}
@@ -298,7 +298,7 @@ namespace Welririx.Billing
                 }
                 else
 				{
-					result += new Result(this, (Int64)AppletResultCodes.FAILEDOperation, ResultSeverity.f_Error,
+					result += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.f_Error,
 						@"Write Off failed in OnClickWriteOff().");
 				}
 
