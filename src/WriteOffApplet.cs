@@ -38,7 +38,7 @@ namespace Welririx.Billing
 		private const string m_editbox_principal = "ebPrincipalAmount";
 		private const string m_editbox_penalty = "ebPenaltyAmount";
 		private const string m_editbox_adjustmentType = "ebAdjustmentType";
-		private const string m_editbox_maxAdjusmtmentAmount = "ebMaxAdjusmtmentAmount";
+		private const string m_editbox_maxAdjustmentAmount = "ebMaxAdjusmtmentAmount";
 
 		private const string m_checkbox_waivePenalty = "cbWaivePenalty";
 
@@ -200,7 +200,7 @@ namespace Welririx.Billing
 			EditBox editControl_penalty = this.FindControl(m_editbox_penalty) as EditBox;
 			editControl_penalty.Value = (GetUnpaidPenalty(bill)).ToString("C");
 
-			EditBox editControl_maxAdjustmentAmount = this.FindControl(m_editbox_maxAdjusmtmentAmount) as EditBox;
+			EditBox editControl_maxAdjustmentAmount = this.FindControl(m_editbox_maxAdjustmentAmount) as EditBox;
 			// Math.Abs caps the write-off at the size of the unpaid principal whatever its sign.
 			editControl_maxAdjustmentAmount.Value = (Math.Abs(GetUnpaidPrincipal(bill)).ToString("C"));
 
