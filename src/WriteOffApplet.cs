@@ -193,8 +193,8 @@ namespace Welririx.Billing
 			}
 
 			EditBox editControl_principal = this.FindControl(m_editbox_principal) as EditBox;
-			// Unpaid principal is negative when owed; negating it shows the debt as positive, for
-			// example -125.50 is shown as $125.50.
+			// Unpaid principal is positive when owed; negating it gives the write-off amount, for
+			// example 125.50 is shown as ($125.50).
 			editControl_principal.Value = (GetUnpaidPrincipal(bill) * -1).ToString("C");
 
 			EditBox editControl_penalty = this.FindControl(m_editbox_penalty) as EditBox;
@@ -269,7 +269,7 @@ namespace Welririx.Billing
 			{
 				decimal principalAmount = adjustment.Amount;
 				// Write-off amounts are negative, so adding one reduces the principal; for
-				// example, unpaid -100 and amount -30 give -130.
+				// example, unpaid 100 and amount -30 give 70.
 				decimal newBillPrincipalAmount = this.GetUnpaidPrincipal(bill) + principalAmount;
 				// Values below zero are rejected here before the zero and sign checks below.
 				if (newBillPrincipalAmount < 0)
@@ -325,7 +325,7 @@ namespace Welririx.Billing
 			return Result.Success;
 		}
         /// <summary>
-        /// Calculates the sum of unpaid Principle, Deposit and the negation of Principal and Deposit Adjustments, Payments, and Rebates
+        /// Calculates the sum of unpaid Principal, Deposit and the negation of Principal and Deposit Adjustments, Payments, and Rebates
         /// </summary>
 		private decimal GetUnpaidPrincipal(IBill bill)
 		{
